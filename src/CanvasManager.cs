@@ -275,8 +275,9 @@ public class CanvasManager : MonoBehaviour
                 Debug.Log("Not Implemented Yet");
         }
 
-        // Highlights the saved skin. This assumes the grid children and ball children share the
-        // same order.
+        // Highlights the saved skin and starts the choice from it. This assumes the grid children
+        // and ball children share the same order.
+        clickedBallIndex = globalVariables.playerData.selectedBallIndex;
         ballTypesGridParent.GetChild(globalVariables.playerData.selectedBallIndex).GetComponent<Image>().color = ballGridClickedElementColor;
     }
 
