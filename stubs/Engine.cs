@@ -105,7 +105,6 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        public bool enabled = true;
     }
 
     public class MonoBehaviour : Behaviour
@@ -336,8 +335,7 @@ namespace UnityEngine
         static List<MonoBehaviour> Behaviours()
         {
             return objects.Where(o => o.activeInHierarchy)
-                .SelectMany(o => o.components.OfType<MonoBehaviour>())
-                .Where(b => b.enabled).ToList();
+                .SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
         }
 
         static void Send(MonoBehaviour behaviour, string message, params object[] args)
@@ -361,7 +359,7 @@ namespace UnityEngine
         static void Triggers()
         {
             List<Collider> colliders = objects.Where(o => o.activeInHierarchy)
-                .SelectMany(o => o.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+                .SelectMany(o => o.components.OfType<Collider>()).ToList();
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)

@@ -96,7 +96,6 @@ namespace UnityEngine
     /// <summary>A box at its transform's position, sized by its localScale; see Engine for the trigger checks.</summary>
     public class Collider : Component
     {
-        public bool enabled = true;
     }
 
     public class Sprite : Object
