@@ -77,9 +77,9 @@ public class CreateBlocks : MonoBehaviour
         int[] minMaxObstacleBlockCanCarry = CalcMinMaxObstacleBlockCanCarry(level);
         int totalObstacleCanBePlaced = totalObstacle;
         Vector3 currentBlockGroupStartPos = new Vector3(0, 6.75f, 0);
-        // Index -1 adds the obstacle-free start platform before any obstacle groups. The loop
-        // bound shrinks as obstacles are spent, so the group count depends on the random draws.
-        for (int i = -1; i < totalObstacleCanBePlaced; i++)
+        // Index -1 adds the obstacle-free start platform before any obstacle groups. Groups are
+        // added until the budget is spent, so the group count depends on the random draws.
+        for (int i = -1; totalObstacleCanBePlaced > 0; i++)
         {
             if(i == -1)
             {

@@ -33,10 +33,9 @@ public class RuleTests
         int budget = (int)Math.Sqrt(level) + blocks.minObstacleCountLevel + (int)(level * 0.07);
         Assert.Empty(blocks.blockGroups[0].obstacles);
         Assert.All(blocks.blockGroups.Skip(1), g => Assert.Contains(g.obstacles.Count, pool));
-        // Groups are added while their count stays below the obstacles left of the budget.
-        int groups = blocks.blockGroups.Count - 1, placed = blocks.blockGroups.Sum(g => g.obstacles.Count);
-        Assert.True(groups >= budget - placed);
-        Assert.True(groups - 1 < budget - placed + blocks.blockGroups.Last().obstacles.Count);
+        // The whole budget is spent; only the last group may overshoot it.
+        int placed = blocks.blockGroups.Sum(g => g.obstacles.Count);
+        Assert.InRange(placed, budget, budget + blocks.blockGroups.Last().obstacles.Count - 1);
         Assert.All(blocks.blockGroups.Skip(1), g => Assert.All(g.obstacles.Skip(1),
             (o, i) => Assert.NotEqual(g.obstacles[i].rightAligned, o.rightAligned)));
         Assert.All(blocks.blockGroups.SelectMany(g => g.obstacles), o => Assert.Equal(o.rightAligned ? 1f : -1f, o.gameObject.transform.position.x));
