@@ -332,11 +332,7 @@ namespace UnityEngine
             return clone;
         }
 
-        static List<MonoBehaviour> Behaviours()
-        {
-            return objects.Where(o => o.activeInHierarchy)
-                .SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
-        }
+        static MonoBehaviour[] Behaviours() => Object.FindObjectsOfType<MonoBehaviour>();
 
         static void Send(MonoBehaviour behaviour, string message, params object[] args)
         {
@@ -358,11 +354,10 @@ namespace UnityEngine
         /// <summary>OnTriggerEnter for each pair of active colliders that start to overlap this frame.</summary>
         static void Triggers()
         {
-            List<Collider> colliders = objects.Where(o => o.activeInHierarchy)
-                .SelectMany(o => o.components.OfType<Collider>()).ToList();
+            Collider[] colliders = Object.FindObjectsOfType<Collider>();
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < colliders.Count; i++)
-                for (int j = i + 1; j < colliders.Count; j++)
+            for (int i = 0; i < colliders.Length; i++)
+                for (int j = i + 1; j < colliders.Length; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
                     if (!Overlap(a.transform, b.transform))

@@ -65,14 +65,18 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
         float rate;
 
         public EmissionModule emission => new EmissionModule(this);
 
-        public void Play() => isPlaying = true;
+        /// <summary>Nothing is drawn here, so playing and stopping change nothing.</summary>
+        public void Play()
+        {
+        }
 
-        public void Stop() => isPlaying = false;
+        public void Stop()
+        {
+        }
 
         public struct EmissionModule
         {
