@@ -41,7 +41,7 @@ public class CreateBlocks : MonoBehaviour
 
     public float finishFlagLength;
 
-    private GameObject goo;
+    private GameObject finishBlockGO;
     // Start is called before the first frame update
     void Start()
     {
@@ -149,17 +149,17 @@ public class CreateBlocks : MonoBehaviour
         fireworksParent.GetComponent<Transform>().position = finishParticleTransform.position;
         finishParticleSystem.Play();
 
-        goo = finishBlock;
+        finishBlockGO = finishBlock;
 
-        StartCoroutine(Co());
+        StartCoroutine(SetFinishColorNextFrame());
     }
 
-    IEnumerator Co()
+    IEnumerator SetFinishColorNextFrame()
     {
         
         // Waits one frame and then sets the colour again on the same finish block.
         yield return new WaitForSeconds(0f);
-        goo.GetComponent<Renderer>().material.SetColor("_Color", themeManager.floorColor[themeManager.selectedColorIndex]);
+        finishBlockGO.GetComponent<Renderer>().material.SetColor("_Color", themeManager.floorColor[themeManager.selectedColorIndex]);
 
     }
 
