@@ -254,7 +254,7 @@ public class CanvasManager : MonoBehaviour
                     // The fill shows progress toward the goal: best score 300 against "s500" gives
                     // 0.6. A goal of 0 is never reached here, because any score of 0 or more meets
                     // it above.
-                    BallElementLocked(i, (float)globalVariables.playerData.bestScore / (float)conditionNum, "Score " + conditionNum);
+                    BallElementLocked(i, (float)globalVariables.playerData.bestScore / conditionNum, "Score " + conditionNum);
                     ballsAvailable[i] = false;
                 }
             }
@@ -267,7 +267,7 @@ public class CanvasManager : MonoBehaviour
                 }
                 else
                 {
-                    BallElementLocked(i, (float)globalVariables.playerData.lastUnlockedLevel / (float)conditionNum, "Reach Lvl " + conditionNum);
+                    BallElementLocked(i, (float)globalVariables.playerData.lastUnlockedLevel / conditionNum, "Reach Lvl " + conditionNum);
                     ballsAvailable[i] = false;
                 }
             }

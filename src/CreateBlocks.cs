@@ -73,9 +73,8 @@ public class CreateBlocks : MonoBehaviour
 
         // The obstacle budget is spent by whole groups, so the last group can overshoot it by up
         // to one group's count.
-        int totalObstacle = CalcLevelObstacle(level);
         int[] minMaxObstacleBlockCanCarry = CalcMinMaxObstacleBlockCanCarry(level);
-        int totalObstacleCanBePlaced = totalObstacle;
+        int totalObstacleCanBePlaced = CalcLevelObstacle(level);
         Vector3 currentBlockGroupStartPos = new Vector3(0, 6.75f, 0);
         // Index -1 adds the obstacle-free start platform before any obstacle groups. Groups are
         // added until the budget is spent, so the group count depends on the random draws.
@@ -185,7 +184,7 @@ public class CreateBlocks : MonoBehaviour
         BlockGroup blockGroup = new BlockGroup(obstacleCount);
         // This is flipped before every obstacle, so obstacles alternate sides starting from a
         // random side.
-        bool rightAligned = Random.Range(0, 2) == 0 ? true : false;
+        bool rightAligned = Random.Range(0, 2) == 0;
         int blockNegativeSpace = 0;
         for (int i = 0; i < obstacleCount; i++)
         {
@@ -260,7 +259,7 @@ public class CreateBlocks : MonoBehaviour
         }
         // Length in block units is scaled by blockUnitDividedNormalUnit and centred half a length
         // past the start, matching CreateEmptyBlockGroup.
-        GameObject blockGO = Instantiate(floorGO, new Vector3(0, startPosition.y, (float)startPosition.z + blockNegativeSpace * globalVariables.blockUnitDividedNormalUnit/2), Quaternion.identity);
+        GameObject blockGO = Instantiate(floorGO, new Vector3(0, startPosition.y, startPosition.z + blockNegativeSpace * globalVariables.blockUnitDividedNormalUnit/2), Quaternion.identity);
         Transform blockXF = blockGO.GetComponent<Transform>();
         blockXF.localScale = new Vector3(blockWidth, blockHeight, (float)blockNegativeSpace * globalVariables.blockUnitDividedNormalUnit);
 
@@ -288,8 +287,7 @@ public class CreateBlocks : MonoBehaviour
     {
         // For level 16 this is 4 + minObstacleCountLevel + 1: the square root and the 7% term are
         // each truncated.
-        int totalObstacle = (int)(Mathf.Sqrt(level) * 1) + minObstacleCountLevel + (int)(level * 0.07);
-        return totalObstacle;
+        return (int)Mathf.Sqrt(level) + minObstacleCountLevel + (int)(level * 0.07);
     }
 
     int[] CalcMinMaxObstacleBlockCanCarry(int level)

@@ -105,9 +105,8 @@ public class GlobalVariables : MonoBehaviour
 
                 jumpingVar -= 0.5f;
                 jumpingVar *= 2;
-                float zx = Mathf.Pow(jumpingVar, 2);
 
-                GameSpeed = (JumpMinSpeedRate + (1f-JumpMinSpeedRate) * zx) * GameSpeedDefault;
+                GameSpeed = (JumpMinSpeedRate + (1f-JumpMinSpeedRate) * Mathf.Pow(jumpingVar, 2)) * GameSpeedDefault;
             }
 
             

@@ -34,8 +34,7 @@ public class PlayerGameUse : MonoBehaviour
     public float GetTotalTİmeInSeconds()
     {
         // This reads the saved value, not currentTotalTime, so it lags by up to maxNotUpdateTime.
-        float val = PlayerPrefs.GetFloat(totalTimeInGamePSName, 0f);
-        return val;
+        return PlayerPrefs.GetFloat(totalTimeInGamePSName, 0f);
     }
 
     public void SaveTotalTime()
