@@ -4,13 +4,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One test a job (J1-J16 of DESIGN.md), through the start's scenes, frames and clicks.</summary>
+/// <summary>One test a job, through the start's scenes, frames and clicks.</summary>
 public class JobTests
 {
     static Renderer TrapRenderer(Obstacle obstacle) => obstacle.gameObject.GetComponent<Renderer>();
 
     [Fact]
-    public void J1_SplashFadesThenLoadsTheGame()
+    public void SplashFadesThenLoadsTheGame()
     {
         Play.Start(splash: 1);
         Assert.Equal(0, Engine.loadedScene);
@@ -20,7 +20,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_ReadyScreenShowsTheSavedState()
+    public void ReadyScreenShowsTheSavedState()
     {
         Play.Start(data: new PlayerData(5, 50, 12, 3, 1, -1));
         string screen = Play.Run("wait 0.25");
@@ -38,7 +38,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_RunRollsSpeedsUpAndPauses()
+    public void RunRollsSpeedsUpAndPauses()
     {
         Play.Start();
         Transform camera = Play.Get<CameraMovement>().transform;
@@ -63,7 +63,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_EachTapFlipsTheSidewaysDirectionUpToTheEdge()
+    public void EachTapFlipsTheSidewaysDirectionUpToTheEdge()
     {
         Play.Start();
         Play.Run("click Tap To Play");
@@ -78,7 +78,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_JumpFollowsTheArcAndShowsTheNextTraps()
+    public void JumpFollowsTheArcAndShowsTheNextTraps()
     {
         Play.Start();
         GlobalVariables game = Play.Game;
@@ -97,7 +97,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_CrashSavesTheBestAndShowsEveryTrap()
+    public void CrashSavesTheBestAndShowsEveryTrap()
     {
         Play.Start();
         Play.Crash();
@@ -113,7 +113,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_RetryBuildsANewLevelWithTheLevelSpeed()
+    public void RetryBuildsANewLevelWithTheLevelSpeed()
     {
         Play.Start();
         Play.Crash();
@@ -129,7 +129,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_LevelCompleteUnlocksTheNextAndChangesTheTheme()
+    public void LevelCompleteUnlocksTheNextAndChangesTheTheme()
     {
         Play.Start();
         ThemeManager theme = Play.Get<ThemeManager>();
@@ -147,7 +147,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_LevelsPanelPagesPicksAndSaves()
+    public void LevelsPanelPagesPicksAndSaves()
     {
         Play.Start(data: new PlayerData(30, 0, 5, 3, 0, 14));
         Play.Run("click Levels");
@@ -176,7 +176,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_BallsPanelPicksAnUnlockedSkin()
+    public void BallsPanelPicksAnUnlockedSkin()
     {
         Play.Start(data: new PlayerData(2, 250, 0, 1, 0, -1));
         Play.Run("click Balls");
@@ -194,7 +194,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_LeaderboardSignsInThenShowsTheBoard()
+    public void LeaderboardSignsInThenShowsTheBoard()
     {
         Play.Start();
         Assert.Contains("signed in", Play.Output(() => Play.Run("click Leaderboard")));
@@ -205,7 +205,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_RateOpensTheStoreAddress()
+    public void RateOpensTheStoreAddress()
     {
         Play.Start();
         Assert.Contains("Open URL: http://play.google.com/store/apps/details?id=com.example.game",
@@ -213,7 +213,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_ShareHandsOverAScreenshot()
+    public void ShareHandsOverAScreenshot()
     {
         Play.Start();
         string output = Play.Output(() => Play.Run("click Share"));
@@ -226,7 +226,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J14_RateUsPromptAfterEnoughPlayTime()
+    public void RateUsPromptAfterEnoughPlayTime()
     {
         Play.Start();
         Play.Run("wait 121");
@@ -240,7 +240,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J15_PlayTimeIsKeptAcrossStarts()
+    public void PlayTimeIsKeptAcrossStarts()
     {
         Play.Start();
         Play.Run("wait 10");
@@ -249,7 +249,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J16_ProgressIsKeptAndABadFileGivesTheDefaults()
+    public void ProgressIsKeptAndABadFileGivesTheDefaults()
     {
         Play.Start();
         Play.Crash();
